@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LinePosition
+{
+    public GameObject StartGameObject, EndGameObject, Line;
+}
