@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Build.Models;
+using Models;
 using Build.OS.Windows;
 using System;
 
@@ -38,7 +38,7 @@ namespace Build.Laravel.Windows
             #region Migration
 
             // 生成迁移文件
-            if (fullBuild || moduleCollection.moduleObject.build == ModuleObject.BuildEnum.No)
+            if (fullBuild || moduleCollection.moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleCollection, projectSrc, setting);
             }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Build.Models;
+using Models;
 using Build.OS.Windows;
 using System;
 
@@ -34,7 +34,7 @@ namespace Build.Laravel.Windows
 
             moduleCollection.relationObjects.ForEach(ro =>
             {
-                if (fullBuild || ro.build == RelationObject.BuildEnum.No)
+                if (fullBuild || ro.build == Relation.BuildEnum.UnBuild)
                 {
                     if (setting.moduleRelationType == Setting.ModuleRelationTypeEnum.RealRelation)
                     {
@@ -171,7 +171,7 @@ namespace Build.Laravel.Windows
         /// <param name="projectSrc">项目根目录</param>
         private static void IncrementBuild(ModuleCollection moduleCollection, Setting setting, string projectSrc)
         {
-            if (moduleCollection.moduleObject.build == ModuleObject.BuildEnum.No)
+            if (moduleCollection.moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleCollection, setting, projectSrc);
             }

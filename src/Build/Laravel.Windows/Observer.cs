@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Build.Models;
+using Models;
 using Build.OS.Windows;
 
 namespace Build.Laravel.Windows
@@ -18,7 +18,7 @@ namespace Build.Laravel.Windows
         public static void Build(ModuleObject moduleObject, bool fullBuild, string projectSrc)
         {
             // 生成观察者
-            if (fullBuild || moduleObject.build == ModuleObject.BuildEnum.No)
+            if (fullBuild || moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleObject, projectSrc);
             }
@@ -31,7 +31,7 @@ namespace Build.Laravel.Windows
         /// <param name="projectSrc">项目根目录</param>
         private static void FullBuild(ModuleObject moduleObject, string projectSrc)
         {
-            if (moduleObject.build == ModuleObject.BuildEnum.No)
+            if (moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 // 生成类内容
                 #region 后续可能会做成模板文件

@@ -6,7 +6,7 @@ namespace Build.Laravel.Windows
     {
         public static void Build(ModuleObject moduleObject, bool fullBuild, string projectSrc)
         {
-            if (fullBuild || moduleObject.build == ModuleObject.BuildTypeEnum.Change)
+            if (fullBuild || moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 var content = $@"<?php
 

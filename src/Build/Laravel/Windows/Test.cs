@@ -21,7 +21,7 @@ namespace Build.Laravel.Windows
             snakelikeModuleNamePlural = Helper.MakePlural(snakelikeModuleName);
             todayDateTime = System.DateTime.Now.ToString("yyyy-MM-dd");
 
-            if (fullBuild || moduleCollection.moduleObject.build == ModuleObject.BuildTypeEnum.Change)
+            if (fullBuild || moduleCollection.moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleCollection, setting, projectSrc);
             }

@@ -113,7 +113,7 @@ class "+moduleCollection.moduleObject.name+@"Request extends FormRequest
 
         private static void IncrementBuild(ModuleCollection moduleCollection, string projectSrc)
         {
-            if (moduleCollection.moduleObject.build == ModuleObject.BuildEnum.Auto)
+            if (moduleCollection.moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleCollection, projectSrc);
             }

@@ -73,7 +73,7 @@ class " + moduleCollection.moduleObject.name + @"Resource extends JsonResource
 
         private static void IncrementBuild(ModuleCollection moduleCollection, string projectSrc)
         {
-            if (moduleCollection.moduleObject.build == ModuleObject.BuildEnum.Auto)
+            if (moduleCollection.moduleObject.build == Module.BuildEnum.UnBuild)
             {
                 FullBuild(moduleCollection, projectSrc);
             }

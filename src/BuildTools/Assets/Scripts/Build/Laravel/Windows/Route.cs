@@ -9,7 +9,7 @@ namespace Build.Laravel.Windows
         public static  void Build(ModuleObject moduleObject,bool fullBuild, string projectSrc)
         {
             //--->判断是否重新生成全部build <-----------------------------------开始
-            if (fullBuild||moduleObject.build==ModuleObject.BuildEnum.Auto)
+            if (fullBuild||moduleObject.build==Module.BuildEnum.UnBuild)
             {
                 string insertContent = @"
                 // " + moduleObject.description + @"
