@@ -133,6 +133,7 @@ namespace Models
         
         public static bool Delete(ModuleObject moduleObject)
         {
+            GetRelations(moduleObject.id).ForEach((ro) => { Relation.Delete(ro);});
             SqLiteHelp sqLiteHelp = new SqLiteHelp();
             sqLiteHelp.UpdateInto
             (
@@ -147,7 +148,6 @@ namespace Models
                 moduleObject.id.ToString()
             );
             sqLiteHelp.CloseSqlConnection();
-            GetRelations(moduleObject.id).ForEach((ro) => { Relation.Delete(ro);});
             return true;
         }
     }
