@@ -45,7 +45,15 @@ namespace Example
             {
                 return "";
             }
-            var output = Execute(words);
+            string output;
+            try
+            {
+                output = Execute(words);
+            }
+            catch (FormatException)
+            {
+                output = "not a number in: " + line + "\n";
+            }
             PlayerLoop.RunFrame();
             return words[0] == "show" ? Screen() : output;
         }
@@ -68,6 +76,12 @@ namespace Example
                         Thread.Sleep(10);
                     }
                     return "";
+                case "type":
+                case "pick":
+                case "click":
+                    break;
+                default:
+                    return "no command " + words[0] + "\n";
             }
 
             var gameObject = FindPath(argument);

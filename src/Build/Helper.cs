@@ -9,7 +9,7 @@ namespace Build
     /// </summary>
     public static class Helper
     {
-        private static readonly Random Random = new Random();
+        private static readonly Random _random = new Random();
 
         /// <summary>
         /// 转为蛇形命名：UserGroup、userGroup -> user_group
@@ -100,7 +100,7 @@ namespace Build
 
         public static int RandomNumber()
         {
-            return Random.Next(1, 1000);
+            return _random.Next(1, 1000);
         }
 
         public static string RandomString(int length)
@@ -108,14 +108,14 @@ namespace Build
             var builder = new StringBuilder();
             for (var i = 0; i < length; i++)
             {
-                builder.Append((char) ('a' + Random.Next(26)));
+                builder.Append((char) ('a' + _random.Next(26)));
             }
             return builder.ToString();
         }
 
         public static DateTime RandomDate()
         {
-            return DateTime.Today.AddDays(-Random.Next(365)).AddSeconds(Random.Next(86400));
+            return DateTime.Today.AddDays(-_random.Next(365)).AddSeconds(_random.Next(86400));
         }
     }
 }

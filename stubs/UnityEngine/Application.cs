@@ -25,16 +25,16 @@ namespace UnityEngine
     /// </summary>
     public static class JsonUtility
     {
-        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
+        private static readonly JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true };
 
         public static string ToJson(object obj)
         {
-            return JsonSerializer.Serialize(obj, obj.GetType(), Options);
+            return JsonSerializer.Serialize(obj, obj.GetType(), _options);
         }
 
         public static T FromJson<T>(string json)
         {
-            return JsonSerializer.Deserialize<T>(json, Options);
+            return JsonSerializer.Deserialize<T>(json, _options);
         }
     }
 

@@ -18,7 +18,7 @@ namespace Build.OS.Windows
     /// </summary>
     public static class FileHelper
     {
-        private static readonly Encoding Utf8 = new UTF8Encoding(false);
+        private static readonly Encoding _utf8 = new UTF8Encoding(false);
 
         /// <summary>
         /// 创建文件，已有则覆盖，缺少的目录一并创建
@@ -27,7 +27,7 @@ namespace Build.OS.Windows
         {
             path = LocalPath(path);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, content, Utf8);
+            File.WriteAllText(path, content, _utf8);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Build.OS.Windows
             {
                 throw new IOException("File not found: " + path);
             }
-            var content = File.ReadAllText(path, Utf8);
+            var content = File.ReadAllText(path, _utf8);
             foreach (var fileInsertContent in fileInsertContents)
             {
                 var index = content.IndexOf(fileInsertContent.tagString);
@@ -50,7 +50,7 @@ namespace Build.OS.Windows
                 }
                 content = content.Insert(index, fileInsertContent.insertContent);
             }
-            File.WriteAllText(path, content, Utf8);
+            File.WriteAllText(path, content, _utf8);
         }
 
         private static string LocalPath(string path)
