@@ -69,8 +69,9 @@ namespace Example
                     GUI.pressed = string.Join(" ", words.Skip(1));
                     return "";
                 case "wait":
+                    var seconds = double.Parse(argument);
                     var stopwatch = Stopwatch.StartNew();
-                    while (stopwatch.Elapsed.TotalSeconds < double.Parse(argument))
+                    while (stopwatch.Elapsed.TotalSeconds < seconds)
                     {
                         PlayerLoop.RunFrame();
                         Thread.Sleep(10);

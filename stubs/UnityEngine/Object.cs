@@ -113,14 +113,13 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool destroyed;
 
         public Transform transform { get; }
         public bool activeSelf { get; internal set; } = true;
 
         public bool activeInHierarchy
         {
-            get { return !destroyed && activeSelf && (transform.parent == null ? PlayerLoop.roots.Contains(this) : transform.parent.gameObject.activeInHierarchy); }
+            get { return activeSelf && (transform.parent == null ? PlayerLoop.roots.Contains(this) : transform.parent.gameObject.activeInHierarchy); }
         }
 
         public GameObject(string name) : this(name, true)

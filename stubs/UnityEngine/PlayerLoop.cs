@@ -55,7 +55,6 @@ namespace UnityEngine
             {
                 gameObject.transform.SetParent(null, false);
                 roots.Remove(gameObject);
-                gameObject.destroyed = true;
             }
             destroyQueue.Clear();
         }
