@@ -36,7 +36,7 @@ namespace Example
         }
 
         /// <summary>
-        /// 执行一行命令，之后运行一帧，返回要打印的内容
+        /// 执行一行命令，之后运行 Unity 在用户下一次操作前会运行的几帧，返回要打印的内容
         /// </summary>
         public string Run(string line)
         {
@@ -54,7 +54,10 @@ namespace Example
             {
                 output = "not a number in: " + line + "\n";
             }
-            PlayerLoop.RunFrame();
+            for (var frame = 0; frame < 3; frame++)
+            {
+                PlayerLoop.RunFrame();
+            }
             return words[0] == "show" ? Screen() : output;
         }
 

@@ -44,15 +44,15 @@ namespace HammerDesktop.Tests
         }
 
         /// <summary>
-        /// 如同用户，每条命令后看一眼屏幕；每条都须顺利执行，返回最后的屏幕
+        /// 如同用户，逐条执行命令；每条都须顺利执行，返回最后的屏幕
         /// </summary>
         public string Run(params string[] lines)
         {
             foreach (var line in lines)
             {
                 Assert.Equal("", _host.Run(line));
-                screen = _host.Run("show");
             }
+            screen = _host.Run("show");
             return screen;
         }
 
