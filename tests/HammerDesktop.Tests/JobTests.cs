@@ -147,8 +147,11 @@ namespace HammerDesktop.Tests
         {
             using var session = new Session();
             var laravel = session.MakeLaravel();
+            var relation = Module + "/ModuleRelationsBox/ModuleRelation(Clone)";
             session.Run($"click {Menu} OnProjectListClick", $"click {ProjectList} OnNewProjectClick",
-                $"click {Project} OnCreateModuleClick", $"type {Module}/Name posts", $"click {Module} OnChange", $"click {Module} OnExitClick");
+                $"click {Project} OnCreateModuleClick", $"type {Module}/Name posts", $"click {Module} OnChange", $"click {Module} OnExitClick",
+                $"click {Project} OnCreateModuleClick", $"type {Module}/Name Tag", $"click {Module} OnChange", $"click {Module} OnNewRelationClick",
+                $"pick {relation}/Module 1", $"pick {relation}/Type 0", $"click {relation} OnChange", $"click {Module} OnExitClick");
             Assert.Contains("Build: <FullBuild>", session.screen);
             Assert.Contains("SrcInputPanel\n      Src: \"\"", session.Run($"click {Project} OnBuildClick"));
             session.Run($"type {Project}/SrcInputPanel/Src {laravel}", $"click {Project} OnSrcChanged", $"click {Project} OnFullBuildClick");
@@ -161,22 +164,27 @@ namespace HammerDesktop.Tests
             Assert.True(File.Exists(Path.Combine(laravel, "tests/Unit/PostTest.php")));
             Assert.Single(Directory.GetFiles(Path.Combine(laravel, "database/migrations"), "*_create_posts_table.php"));
             var routes = File.ReadAllText(Path.Combine(laravel, "routes/api.php"));
-            Assert.Matches("Route::resource\\('posts', .*PostsController::class\\).*\\s*//<------ route api↑", routes);
-            Assert.Contains("  - name: Post", File.ReadAllText(Path.Combine(laravel, "docs/project_api.yaml")));
+            Assert.Matches("Route::resource\\('tags', .*TagsController::class\\).*\\s*//<------ route api↑", routes);
+            var doc = File.ReadAllText(Path.Combine(laravel, "docs/project_api.yaml"));
+            Assert.Contains("  - name: Post", doc);
+            Assert.Matches("/post/\\{id\\}:\\s+parameters:\\s+- name: id\\s+in: path", doc);
+            Assert.Matches("tags:\\s+type: array\\s+items:\\s+\\$ref: \"#/definitions/Tag\"", doc);
+            Assert.DoesNotMatch("\\S#<------", doc);
 
             screen = session.Run($"click {Project} OnCompleteClick");
             Assert.Contains("Build: <IncrementBuild>", screen);
             Assert.DoesNotContain("BuildMessagePanel", screen);
 
             File.WriteAllText(Path.Combine(laravel, "app/Models/Post.php"), "edited");
-            session.Run($"click {Project} OnCreateModuleClick", $"type {Module}/Name Tag", $"click {Module} OnChange",
+            session.Run($"click {Project} OnCreateModuleClick", $"type {Module}/Name Comment", $"click {Module} OnChange",
                 $"click {Module} OnExitClick", $"click {Project} OnBuildClick");
             session.WaitFor("CompleteButton");
             Assert.Equal("edited", File.ReadAllText(Path.Combine(laravel, "app/Models/Post.php")));
-            Assert.True(File.Exists(Path.Combine(laravel, "app/Models/Tag.php")));
+            Assert.Contains("->with([])->", File.ReadAllText(Path.Combine(laravel, "app/Models/Comment.php")));
+            Assert.Single(Directory.GetFiles(Path.Combine(laravel, "database/migrations"), "*_create_post_tag_table.php"));
             routes = File.ReadAllText(Path.Combine(laravel, "routes/api.php"));
             Assert.Equal(1, Count(routes, "Route::resource('posts'"));
-            Assert.Equal(1, Count(routes, "Route::resource('tags'"));
+            Assert.Equal(1, Count(routes, "Route::resource('comments'"));
         }
 
         [Fact]

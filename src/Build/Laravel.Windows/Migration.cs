@@ -44,7 +44,7 @@ namespace Build.Laravel.Windows
             }
 
             // 模块关联
-            CreateRelationFile(setting, moduleCollection.relationObjects, projectSrc);
+            CreateRelationFile(setting, moduleCollection.relationObjects.FindAll(ro => fullBuild || ro.build == Relation.BuildEnum.UnBuild), projectSrc);
 
             #endregion
         }

@@ -141,9 +141,9 @@ namespace Build.Laravel.Windows
             fileContent += "\r\n            \r\n    //<------ Relations↑\r\n" +
                            "\r\n    public function getList($request)\r\n    {" +
                            "\r\n        $this->searchRequest = $request;" +
-                           "\r\n        return $this->withWhere()->with(['";
+                           "\r\n        return $this->withWhere()->with([";
 
-            fileContent += GetRelationsFuncName(moduleCollection.relationObjects) + "'])->coderOrder()->coderPaginate();" + "\r\n    }" +
+            fileContent += GetRelationsFuncName(moduleCollection.relationObjects) + "])->coderOrder()->coderPaginate();" + "\r\n    }" +
                               "\r\n\r\n    /**" +
                               "\r\n     * @description 查询条件" +
                               "\r\n     * @param $query" +
@@ -491,7 +491,7 @@ namespace Build.Laravel.Windows
                 }
             });
 
-            return string.Join("', '", funcNames.ToList());
+            return string.Join(", ", funcNames.Select(n => $"'{n}'"));
         }
     }
 }

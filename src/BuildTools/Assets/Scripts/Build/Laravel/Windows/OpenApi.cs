@@ -41,8 +41,10 @@ namespace Build.Laravel.Windows
                                             "\r\n    properties:";
             moduleCollection.relationObjects.ForEach(ro =>
             {
+                var many = ro.type != Relation.TypeEnum.BelongsTo && ro.type != Relation.TypeEnum.HasOne && ro.type != Relation.TypeEnum.HasOneThrough;
                 definitionsContent += "\r\n      " + GetRelationName(ro.type, ro.aimModuleObject.name) + ":" +
-                                      "\r\n        $ref: \"#/definitions/" + ro.aimModuleObject.name + "\"";
+                                      "\r\n        " + (many ? "type: array\r\n        items:\r\n          " : "") +
+                                      "$ref: \"#/definitions/" + ro.aimModuleObject.name + "\"";
             });
             moduleCollection.fieldObjects.ForEach(fo =>
             {
@@ -88,10 +90,10 @@ namespace Build.Laravel.Windows
             string docFilePath = projectSrc + "\\docs\\project_api.yaml";
             List<FileInsertContent> fileInsertContents = new List<FileInsertContent>
             {
-                new FileInsertContent {tagString = "#<------ tags↑", insertContent = tagContent},
-                new FileInsertContent {tagString = "#<------ paths↑", insertContent = pathsContent},
-                new FileInsertContent {tagString = "#<------ parameters↑", insertContent = parametersString},
-                new FileInsertContent {tagString = "#<------ definitions↑", insertContent = definitionsContent}
+                new FileInsertContent {tagString = "#<------ tags↑", insertContent = tagContent + "\r\n"},
+                new FileInsertContent {tagString = "#<------ paths↑", insertContent = pathsContent + "\r\n"},
+                new FileInsertContent {tagString = "#<------ parameters↑", insertContent = parametersString + "\r\n"},
+                new FileInsertContent {tagString = "#<------ definitions↑", insertContent = definitionsContent + "\r\n"}
             };
             FileHelper.InsertContentToFile(docFilePath, fileInsertContents);
 
@@ -235,6 +237,11 @@ namespace Build.Laravel.Windows
         {
             //pathsShowString段落
             string pathsShowString = "\r\n  /" + Helper.MakeSnakelike(moduleCollection.moduleObject.name) + @"/{id}:
+    parameters:
+      - name: id
+        in: path
+        required: true
+        type: integer
     get:
       tags:
         - " + moduleCollection.moduleObject.name + @"
