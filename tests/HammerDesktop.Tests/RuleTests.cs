@@ -73,6 +73,11 @@ namespace HammerDesktop.Tests
             Assert.Contains("$fillable = ['user_group_id', ];", model);
             Assert.Contains("return $this->belongsTo(UserGroup::class);", model);
             Assert.False(Directory.Exists(Path.Combine(folder, "real/app/Models/Pivots")));
+            Build.Laravel.Windows.Test.Build(moduleCollection, real, true, Path.Combine(folder, "real"));
+            Assert.Contains("$userGroup = create(\\App\\Models\\UserGroup::class);", File.ReadAllText(Path.Combine(folder, "real/tests/Unit/PostTest.php")));
+            Build.Laravel.Windows.Request.Build(moduleCollection, real, true, Path.Combine(folder, "real"));
+            Assert.Contains("'user_group_id' => ['required', 'integer', new \\App\\Rules\\CheckUserGroupIdToUserGroup],",
+                File.ReadAllText(Path.Combine(folder, "real/app/Http/Requests/Api/PostRequest.php")));
 
             var middle = new Setting { moduleRelationType = Setting.ModuleRelationTypeEnum.AllForMiddle };
             Build.Laravel.Windows.Model.Build(moduleCollection, middle, true, Path.Combine(folder, "middle"));
@@ -80,6 +85,8 @@ namespace HammerDesktop.Tests
             Assert.DoesNotContain("user_group_id', ];", model);
             Assert.Contains("return $this->hasOneThrough(UserGroup::class, Pivots\\PostUserGroup::class,", model);
             Assert.Contains("class PostUserGroup extends Pivot", File.ReadAllText(Path.Combine(folder, "middle/app/Models/Pivots/PostUserGroup.php")));
+            Build.Laravel.Windows.Test.Build(moduleCollection, middle, true, Path.Combine(folder, "middle"));
+            Assert.Contains("$this->assertEquals($post->user_group->count(), 1);", File.ReadAllText(Path.Combine(folder, "middle/tests/Unit/PostTest.php")));
             Directory.Delete(folder, true);
         }
 

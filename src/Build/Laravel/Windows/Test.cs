@@ -499,7 +499,7 @@ class {bigHumpModuleName}Test extends TestCase
             var ret = $@"
     public function {snakelikeModuleName}_belongs_to_{Helper.MakeSnakelike(relationName)}()
     {{
-        ${Helper.MakeSmallHump(relationName)} = create({relationName}::class);
+        ${Helper.MakeSmallHump(relationName)} = create(\App\Models\{relationName}::class);
         ${smallHumpModuleName} = create({bigHumpModuleName}::class, ['{Helper.MakeSnakelike(relationName)}_id' => ${Helper.MakeSmallHump(relationName)}->id]);
         $this->assertInstanceOf('Illuminate\Database\Eloquent\Relations\BelongsTo', ${smallHumpModuleName}->{Helper.MakeSnakelike(relationName)}());
         $this->assertEquals(${smallHumpModuleName}->{Helper.MakeSnakelike(relationName)}->id, ${Helper.MakeSmallHump(relationName)}->id);
@@ -579,7 +579,7 @@ class {bigHumpModuleName}Test extends TestCase
         $this->assertInstanceOf('Illuminate\Database\Eloquent\Relations\HasOneThrough', ${smallHumpModuleName}->{relationNameSnakelike}());
         ${relationNameSmallHump} = create(\App\Models\{relationName}::class);
         ${smallHumpModuleName}->middleSync(${relationNameSmallHump});
-        $this->assertEquals(${smallHumpModuleName}->{relationNameSmallHump}->count(), 1);
+        $this->assertEquals(${smallHumpModuleName}->{relationNameSnakelike}->count(), 1);
     }}";
             return ret;
         }

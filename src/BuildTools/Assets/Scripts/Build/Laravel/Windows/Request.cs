@@ -46,7 +46,7 @@ class "+moduleCollection.moduleObject.name+@"Request extends FormRequest
             
             moduleCollection.relationObjects.ForEach(ro =>
             {
-                requestContent += "\r\n                    '"+ Helper.MakeSnakelike(ro.aimModuleObject.name) +"_id' => ['required', 'integer', new Check"+moduleCollection.moduleObject.name+"IdTo"+moduleCollection.moduleObject.name+"],";
+                requestContent += "\r\n                    '"+ Helper.MakeSnakelike(ro.aimModuleObject.name) +"_id' => ['required', 'integer', new \\App\\Rules\\Check"+ro.aimModuleObject.name+"IdTo"+ro.aimModuleObject.name+"],";
             });
 
             requestContent += @"
