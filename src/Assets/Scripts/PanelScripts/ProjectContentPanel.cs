@@ -122,6 +122,8 @@ namespace PanelScripts
                         Line = Instantiate(lineGameObject, Vector3.up, Quaternion.identity, moduleLinkBoxContainer.transform)
                     });
             }
+
+            sqLiteHelp.CloseSqlConnection();
         }
 
         private List<ModulePosition> GETLevelBox()

@@ -52,6 +52,9 @@ public class SqLiteHelp
             return null;
         }
 
+        checkReader.Close();
+        _dbCommand.Dispose();
+
         var createTableCommand = "CREATE TABLE " + tabName + " (";
         var fieldStrList = new List<string>();
         fields = AddDefaultField(fields);
@@ -241,7 +244,7 @@ public class SqLiteHelp
         {
             System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             formatter.Serialize(ms, obj);
-            return ms.GetBuffer();
+            return ms.ToArray();
         }
     }
 
