@@ -70,7 +70,7 @@ namespace ItemsScripts
         {
             SettingPanel settingPanel = FindTransform("SettingPanel").GetComponent<SettingPanel>();
             Field.TypeEnum value = ((Field.TypeEnum)typeGameObject.GetComponent<Dropdown>().value);
-            settingPanel.UpdateModuleFieldDescription(id, value);
+            settingPanel.UpdateModuleFieldType(id, value);
         }
     }
 }

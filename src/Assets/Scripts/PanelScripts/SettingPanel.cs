@@ -88,7 +88,7 @@ namespace PanelScripts
             SaveSetting();
         }
 
-        public void UpdateModuleFieldDescription(int moduleFieldBoxId, Field.TypeEnum newType)
+        public void UpdateModuleFieldType(int moduleFieldBoxId, Field.TypeEnum newType)
         {
             for (int i = 0; i < _setting.defaultFields.Length; i++)
             {
