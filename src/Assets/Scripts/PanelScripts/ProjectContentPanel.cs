@@ -101,7 +101,7 @@ namespace PanelScripts
                 buildDropdown.GetComponent<Dropdown>().value = 1;
             }
 
-            List<ModulePosition> levelModule = GETLevelBox();
+            List<ModulePosition> levelModule = GetLevelBox();
 
             foreach (ModulePosition modulePosition in levelModule)
             {
@@ -126,7 +126,7 @@ namespace PanelScripts
             sqLiteHelp.CloseSqlConnection();
         }
 
-        private List<ModulePosition> GETLevelBox()
+        private List<ModulePosition> GetLevelBox()
         {
             SqLiteHelp sqLiteHelp = new SqLiteHelp();
             List<ModuleObject> allModuleObject = Project.GetModuleList(projectObject.id);
@@ -158,7 +158,7 @@ namespace PanelScripts
                         {
                             mp.independent = false;
                             mp.link = aimRelationObject.link;
-                            mp.level = aimRelationObject.level + GETLevelVariation(relationObject.type);
+                            mp.level = aimRelationObject.level + GetLevelVariation(relationObject.type);
                             if (aimRelationObject.independent)
                             {
                                 modulePositions.ForEach(it =>
@@ -176,7 +176,7 @@ namespace PanelScripts
                                 {
                                     it.independent = false;
                                     it.link = mp.link;
-                                    it.level = mp.level - GETLevelVariation(relationObject.type);
+                                    it.level = mp.level - GetLevelVariation(relationObject.type);
                                 }
                             });
                         }
@@ -200,7 +200,7 @@ namespace PanelScripts
             return modulePositions;
         }
 
-        private int GETLevelVariation(Relation.TypeEnum type)
+        private int GetLevelVariation(Relation.TypeEnum type)
         {
             switch (type)
             {
