@@ -22,15 +22,15 @@ namespace Models
                 description = "New Module",
                 build = BuildEnum.UnBuild,
             };
-            SqliteDataReader recue = sqLiteHelp.Insert("modules", new Dictionary<string, string>
+            SqliteDataReader sqliteDataReader = sqLiteHelp.Insert("modules", new Dictionary<string, string>
             {
                 {"project_id", moduleObject.projectId.ToString()},
                 {"name", moduleObject.name},
                 {"description", moduleObject.description},
                 {"build", moduleObject.build.ToString()}
             });
-            recue.Read();
-            moduleObject.id = int.Parse(recue["id"].ToString());
+            sqliteDataReader.Read();
+            moduleObject.id = int.Parse(sqliteDataReader["id"].ToString());
             sqLiteHelp.CloseSqlConnection();
             Setting.GetDefaultFields().ForEach((fo) => { Field.NewFromFieldObject(moduleObject.id, fo); });
             return moduleObject;

@@ -19,13 +19,13 @@ namespace Models
                 name = "new-project",
                 build = BuildEnum.UnBuild,
             };
-            SqliteDataReader recue = sqLiteHelp.Insert("projects", new Dictionary<string, string>
+            SqliteDataReader sqliteDataReader = sqLiteHelp.Insert("projects", new Dictionary<string, string>
             {
                 {"name", projectObject.name},
                 {"build", projectObject.build.ToString()}
             });
-            recue.Read();
-            projectObject.id = int.Parse(recue["id"].ToString());
+            sqliteDataReader.Read();
+            projectObject.id = int.Parse(sqliteDataReader["id"].ToString());
             sqLiteHelp.CloseSqlConnection();
             return projectObject;
         }

@@ -98,7 +98,7 @@ namespace Models
                 build = BuildEnum.UnBuild,
             };
             SqLiteHelp sqLiteHelp = new SqLiteHelp();
-            SqliteDataReader recue = sqLiteHelp.Insert("relations", new Dictionary<string, string>
+            SqliteDataReader sqliteDataReader = sqLiteHelp.Insert("relations", new Dictionary<string, string>
             {
                 {"module_id", relationObject.moduleId.ToString()},
                 {"aim_module_id", relationObject.aimModuleId.ToString()},
@@ -106,8 +106,8 @@ namespace Models
                 {"type", relationObject.type.ToString()},
                 {"build", relationObject.build.ToString()},
             });
-            recue.Read();
-            relationObject.id = int.Parse(recue["id"].ToString());
+            sqliteDataReader.Read();
+            relationObject.id = int.Parse(sqliteDataReader["id"].ToString());
             sqLiteHelp.CloseSqlConnection();
             return relationObject;
         }
