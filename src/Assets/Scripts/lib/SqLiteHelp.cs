@@ -312,7 +312,7 @@ public class SqLiteHelp
         return ExecuteQuery(query, values);
     }
 
-    public bool ExitItem(string tableName, string itemName, string itemValue)
+    public bool ExistItem(string tableName, string itemName, string itemValue)
     {
         var reBool = false;
         _dbReader = ReadFullTable(tableName);
