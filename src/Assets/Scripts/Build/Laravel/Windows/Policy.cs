@@ -21,18 +21,18 @@ namespace Build.Laravel.Windows
 
         private static void FullBuild(ModuleObject moduleObject, string projectSrc)
         {
-            string _const = moduleObject.name;
-            string _model = Helper.MakeSmallHump(moduleObject.name);
+            string bigHumpModuleName = moduleObject.name;
+            string smallHumpModuleName = Helper.MakeSmallHump(moduleObject.name);
 
             string policyContent = @"<?php
 
 namespace App\Policies;
 
-use App\Models\"+_const+@";
+use App\Models\"+bigHumpModuleName+@";
 use App\Models\User;
 use Illuminate\Auth\Access\HandlesAuthorization;
 
-class "+_const+@"Policy extends Policy
+class "+bigHumpModuleName+@"Policy extends Policy
 {
     use HandlesAuthorization;
 
@@ -52,10 +52,10 @@ class "+_const+@"Policy extends Policy
      * show
      *
      * @param User $user
-     * @param  "+_const+@"  $"+_model+@"
+     * @param  "+bigHumpModuleName+@"  $"+smallHumpModuleName+@"
      * @return mixed
      */
-    public function view(User $user, "+_const+@" $"+_model+@"): bool
+    public function view(User $user, "+bigHumpModuleName+@" $"+smallHumpModuleName+@"): bool
     {
         //
         return true;
@@ -77,10 +77,10 @@ class "+_const+@"Policy extends Policy
      * edit, update
      *
      * @param User $user
-     * @param  "+_const+@"  $"+_model+@"
+     * @param  "+bigHumpModuleName+@"  $"+smallHumpModuleName+@"
      * @return mixed
      */
-    public function update(User $user, "+_const+@" $"+_model+@"): bool
+    public function update(User $user, "+bigHumpModuleName+@" $"+smallHumpModuleName+@"): bool
     {
         //
         return true;
@@ -90,10 +90,10 @@ class "+_const+@"Policy extends Policy
      * destroy
      *
      * @param User $user
-     * @param  "+_const+@"  $"+_model+@"
+     * @param  "+bigHumpModuleName+@"  $"+smallHumpModuleName+@"
      * @return mixed
      */
-    public function delete(User $user, "+_const+@" $"+_model+@"): bool
+    public function delete(User $user, "+bigHumpModuleName+@" $"+smallHumpModuleName+@"): bool
     {
         //
         return true;
@@ -103,10 +103,10 @@ class "+_const+@"Policy extends Policy
      * Determine whether the user can restore the model.
      *
      * @param User $user
-     * @param  "+_const+@"  $"+_model+@"
+     * @param  "+bigHumpModuleName+@"  $"+smallHumpModuleName+@"
      * @return mixed
      */
-    public function restore(User $user, "+_const+@" $"+_model+@"): bool
+    public function restore(User $user, "+bigHumpModuleName+@" $"+smallHumpModuleName+@"): bool
     {
         //
         return true;
@@ -116,10 +116,10 @@ class "+_const+@"Policy extends Policy
      * Determine whether the user can permanently delete the model.
      *
      * @param User $user
-     * @param  "+_const+@"  $"+_model+@"
+     * @param  "+bigHumpModuleName+@"  $"+smallHumpModuleName+@"
      * @return mixed
      */
-    public function forceDelete(User $user, "+_const+@" $"+_model+@"): bool
+    public function forceDelete(User $user, "+bigHumpModuleName+@" $"+smallHumpModuleName+@"): bool
     {
         //
         return true;
@@ -127,7 +127,7 @@ class "+_const+@"Policy extends Policy
 }
 ";
 
-            string policyPath = projectSrc + "\\app\\Policies\\"+_const+"Policy.php";
+            string policyPath = projectSrc + "\\app\\Policies\\"+bigHumpModuleName+"Policy.php";
             FileHelper.CreateNewFile(policyPath, policyContent);
         }
     }
