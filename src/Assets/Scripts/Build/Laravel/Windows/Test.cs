@@ -509,7 +509,6 @@ class {bigHumpModuleName}Test extends TestCase
 
         private static string GetRelationHasManyTestString(string relationName)
         {
-            var relationNamePlural = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var relationNameSnakelikePlural = Helper.MakePlural(Helper.MakeSnakelike(relationName));
             var ret = $@"
     public function {snakelikeModuleName}_has_many_{relationNameSnakelikePlural}()
@@ -523,7 +522,6 @@ class {bigHumpModuleName}Test extends TestCase
         private static string GetRelationBelongsToManyTestString(string relationName)
         {
             var relationNameSnakelike = Helper.MakeSnakelike(relationName);
-            var relationNamePlural = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var relationNameSnakelikePlural = Helper.MakePlural(relationNameSnakelike);
             var ret = $@"
     public function {snakelikeModuleName}_belongs_to_many_{relationNameSnakelikePlural}()
@@ -536,7 +534,6 @@ class {bigHumpModuleName}Test extends TestCase
 
         private static string GetRelationHasOneTestString(string relationName)
         {
-            var relationNameSmallHumpPlural = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var relationNameSnakelike = Helper.MakeSnakelike(relationName);
             var relationNameSnakelikePlural = Helper.MakePlural(relationNameSnakelike);
             var ret = $@"
@@ -569,7 +566,6 @@ class {bigHumpModuleName}Test extends TestCase
         private static string GetRelationHasOneThroughTestString(string relationName)
         {
             var relationNameSmallHump = Helper.MakeSmallHump(relationName);
-            var relationNameSmallHumpPlural = Helper.MakePlural(relationNameSmallHump);
             var relationNameSnakelike = Helper.MakeSnakelike(relationName);
             var relationNameSnakelikePlural = Helper.MakePlural(relationNameSnakelike);
             var ret = $@"
