@@ -451,8 +451,6 @@ namespace Build.Laravel.Windows
                             "\r\n        })";
                         break;
                 }
-
-                searchString += "";
             });
 
             return searchString;
