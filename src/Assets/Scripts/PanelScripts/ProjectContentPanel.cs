@@ -94,11 +94,11 @@ namespace PanelScripts
 
             if (string.IsNullOrEmpty(projectObject.src))
             {
-                buildDropdown.GetComponent<Dropdown>().value = 0;
+                buildDropdown.GetComponent<Dropdown>().value = (int) BuildEnum.FullBuild;
             }
             else
             {
-                buildDropdown.GetComponent<Dropdown>().value = 1;
+                buildDropdown.GetComponent<Dropdown>().value = (int) BuildEnum.IncrementBuild;
             }
 
             List<ModulePosition> levelModule = GetLevelBox();
@@ -419,7 +419,7 @@ namespace PanelScripts
         {
             completeButtonGameObject.SetActive(false);
             buildMessagePanel.SetActive(false);
-            buildDropdown.GetComponent<Dropdown>().value = 1;
+            buildDropdown.GetComponent<Dropdown>().value = (int) BuildEnum.IncrementBuild;
         }
 
         public void OnCreateModuleClick()
