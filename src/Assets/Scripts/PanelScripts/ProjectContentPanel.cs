@@ -151,28 +151,28 @@ namespace PanelScripts
                 foreach (RelationObject relationObject in Relation.GetListFromSqLiteDataReader(
                     sqLiteHelp.ReadSpecificData("relations", "module_id", mp.id.ToString()), mp.id))
                 {
-                    ModulePosition aimRelationObject = modulePositions.Find(t => t.id == relationObject.aimModuleId);
-                    if (aimRelationObject != null)
+                    ModulePosition aimModulePosition = modulePositions.Find(t => t.id == relationObject.aimModuleId);
+                    if (aimModulePosition != null)
                     {
                         if (mp.independent)
                         {
                             mp.independent = false;
-                            mp.link = aimRelationObject.link;
-                            mp.level = aimRelationObject.level + GetLevelVariation(relationObject.type);
-                            if (aimRelationObject.independent)
+                            mp.link = aimModulePosition.link;
+                            mp.level = aimModulePosition.level + GetLevelVariation(relationObject.type);
+                            if (aimModulePosition.independent)
                             {
                                 modulePositions.ForEach(it =>
                                 {
-                                    if (it.id == aimRelationObject.id)
+                                    if (it.id == aimModulePosition.id)
                                         it.independent = false;
                                 });
                             }
                         }
-                        else if (aimRelationObject.independent)
+                        else if (aimModulePosition.independent)
                         {
                             modulePositions.ForEach(it =>
                             {
-                                if (it.id == aimRelationObject.id)
+                                if (it.id == aimModulePosition.id)
                                 {
                                     it.independent = false;
                                     it.link = mp.link;
